@@ -1,0 +1,66 @@
+using System;
+using System.Runtime.InteropServices;
+using Xunit;
+
+namespace KNmCocesBD.Tests
+{
+    /// <summary>
+    /// A broken link: the gateway's process is ended and started again on the same port. Under
+    /// Mono the first call after that gets a TimeoutException at once.
+    /// </summary>
+    public class EnlaceRotoTests : IClassFixture<Gateway>
+    {
+        const string Inactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        readonly Gateway gateway;
+
+        public EnlaceRotoTests(Gateway gateway)
+        {
+            this.gateway = gateway;
+        }
+
+        private void Reiniciar()
+        {
+            gateway.Terminar();
+            gateway.Iniciar();
+        }
+
+        [Fact]
+        public void ReconectaIniciaSesionYRepiteLaLlamada()
+        {
+            using (KNmCoces kactus = gateway.Conectar("eva"))
+            {
+                Reiniciar();
+                object datos;
+                string error;
+                Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
+                Assert.Equal("eva", ((object[])datos)[0]);
+
+                Reiniciar();
+                object owner = null;
+                int errores;
+                Assert.Equal(DBNull.Value, kactus.AS_ApplyUpdates("ROTO", new byte[] { 2 }, 0, out errores, ref owner));
+
+                Reiniciar();
+                int registros;
+                object parametros = "";
+                Assert.Null(kactus.AS_GetRecords("ROTO", -1, out registros, 0, "", ref parametros, ref owner));
+                Assert.Equal("ROTO", owner);
+            }
+        }
+
+        [Fact]
+        public void SinReintentoLlegaElMensajeDeInactividad()
+        {
+            using (KNmCoces kactus = gateway.Conectar())
+            {
+                Reiniciar();
+                Assert.Equal("System.TimeoutException  " + Inactividad, Assert.Throws<COMException>(() => kactus.BuscarFechaServidor()).Message);
+            }
+            using (KNmCoces kactus = gateway.Conectar())
+            {
+                Reiniciar();
+                Assert.Equal("System.TimeoutException" + Inactividad, Assert.Throws<COMException>(() => kactus.AS_GetProviderNames()).Message);
+            }
+        }
+    }
+}
