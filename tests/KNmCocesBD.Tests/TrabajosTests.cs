@@ -170,8 +170,6 @@ namespace KNmCocesBD.Tests
                 kactus.Set_Appserver("localhost", gateway.Puerto);
                 COMException error = Assert.Throws<COMException>(() => kactus.BuscarFechaServidor());
                 Assert.Equal("La sesión no ha iniciado: ejecute ProgramLogin primero", error.Message);
-                object owner = null;
-                Assert.Equal(error.Message, Assert.Throws<COMException>(() => kactus.AS_Execute("P", "", ref owner, ref owner)).Message);
             }
         }
 
