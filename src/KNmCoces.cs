@@ -77,9 +77,10 @@ namespace KNmCocesBD
         }
 
         /// <summary>
-        /// Both catch clauses for a broken link and a timeout reconnect, log in again and repeat
-        /// the call once. The repeated call sits inside a catch clause, so its exceptions are not
-        /// converted by the clauses that follow.
+        /// The catch clause for a broken link reconnects, logs in again and repeats the call once.
+        /// The repeated call sits inside a catch clause, so its exceptions are not converted by the
+        /// clauses that follow. A timeout reconnects and logs in again but does not repeat the
+        /// call, as the server may already have applied the delta.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -117,15 +118,7 @@ namespace KNmCocesBD
             catch (TimeoutException e)
             {
                 InicializaServer();
-                object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (data == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return data;
-                }
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -139,6 +132,10 @@ namespace KNmCocesBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IGatewayService>(valueA, valueB).Channel;
         }
 
@@ -580,8 +577,9 @@ namespace KNmCocesBD
         }
 
         /// <summary>
-        /// A broken link or timeout triggers one reconnect, a fresh login and a repeated call with
-        /// the same input. That repeat runs outside the clauses below.
+        /// A broken link triggers one reconnect, a fresh login and a repeated call with the same
+        /// input. That repeat runs outside the clauses below. A timeout reconnects and logs in
+        /// again without repeating the call, as the server may already have run it.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -609,15 +607,10 @@ namespace KNmCocesBD
                 return resultado;
              
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 InicializaServer();
-                object[] pArrDataIN = (object[])pDataIN;
-                object[] Tipo;
-                int resultado;
-                resultado = com.EjecutarSQL(pArrDataIN, out Tipo, out pStError);
-                pDataOUT = Tipo;
-                return resultado;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -25,26 +25,40 @@ namespace KNmCocesBD.Tests
         }
 
         [Fact]
-        public void ReconectaIniciaSesionYRepiteLaLlamada()
+        public void ReconectaIniciaSesionYRepiteLaLectura()
         {
             using (KNmCoces kactus = gateway.Conectar("eva"))
             {
                 Reiniciar();
-                object datos;
-                string error;
-                Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
-                Assert.Equal("eva", ((object[])datos)[0]);
-
-                Reiniciar();
                 object owner = null;
-                int errores;
-                Assert.Equal(DBNull.Value, kactus.AS_ApplyUpdates("ROTO", new byte[] { 2 }, 0, out errores, ref owner));
-
-                Reiniciar();
                 int registros;
                 object parametros = "";
                 Assert.Null(kactus.AS_GetRecords("ROTO", -1, out registros, 0, "", ref parametros, ref owner));
                 Assert.Equal("ROTO", owner);
+            }
+        }
+
+        /// <summary>
+        /// The server may already have run a write whose call timed out, so it is not sent again;
+        /// the channel is rebuilt and the login replayed for the next call.
+        /// </summary>
+        [Fact]
+        public void TiempoAgotadoNoRepiteLasEscrituras()
+        {
+            using (KNmCoces kactus = gateway.Conectar("eva"))
+            {
+                object datos;
+                string error;
+                Reiniciar();
+                Assert.Equal("System.TimeoutException  " + Inactividad, Assert.Throws<COMException>(() => kactus.EjecutarSQL(new object[] { "insert" }, out datos, out error)).Message);
+                Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
+                Assert.Equal("eva", ((object[])datos)[0]);
+
+                object owner = null;
+                int errores;
+                Reiniciar();
+                Assert.Equal("System.TimeoutException" + Inactividad, Assert.Throws<COMException>(() => kactus.AS_ApplyUpdates("ROTO", new byte[] { 2 }, 0, out errores, ref owner)).Message);
+                Assert.Equal("", kactus.AS_GetProviderNames());
             }
         }
 
