@@ -19,7 +19,7 @@ namespace KNmCocesBD
     [Guid("E06D3173-6E15-43AB-8FC4-55A3BB017F8E")]
     public interface IKNmCoces
     {
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string servidor, string puerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 		int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -55,8 +55,8 @@ namespace KNmCocesBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_puerto;
 
         #endregion
         #region "MIDAS"
@@ -69,7 +69,7 @@ namespace KNmCocesBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -128,15 +128,15 @@ namespace KNmCocesBD
         /// <summary>
         /// The two values are kept so InicializaServer can rebuild the same channel later.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_puerto = puerto;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<IGatewayService>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IGatewayService>(servidor, puerto).Channel;
         }
 
         /// <summary>
