@@ -154,19 +154,19 @@ namespace KNmCocesBD
             {
                 Params = "";
             }
-            object[] Object;
+            object[] pArrParams;
             if (Params is object[] && !(Params is DBNull))
             {
-                Object = (object[])Params;
+                pArrParams = (object[])Params;
             }
             else
             {
-                Object = new object[1];
-                Object[0] = Params;
+                pArrParams = new object[1];
+                pArrParams[0] = Params;
             }
             try
             {
-                object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Object, ref OwnerData);
+                object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrParams, ref OwnerData);
                 // Params is reset to "" after the call. Values the server writes back into the
                 // array are not returned to the caller.
                 Params = "";
@@ -179,14 +179,14 @@ namespace KNmCocesBD
             catch (CommunicationException e)
             {
                 InicializaServer();
-                object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Object, ref OwnerData);
+                object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrParams, ref OwnerData);
                 Params = "";
                 return data;
             }
             catch (TimeoutException e)
             {
                 InicializaServer();
-                object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Object, ref OwnerData);
+                object data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrParams, ref OwnerData);
                 Params = "";
                 return data;
             }
@@ -202,17 +202,17 @@ namespace KNmCocesBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] Object;
+            object[] pArrData;
             if (!(Data is DBNull))
             {
-                Object = (object[])Data;
+                pArrData = (object[])Data;
             }
             else
-            { Object = new object[1]; Object[0] = ""; }
+            { pArrData = new object[1]; pArrData[0] = ""; }
             try
             {
 
-                return com.AS_DataRequest(ProviderName, Object);
+                return com.AS_DataRequest(ProviderName, pArrData);
             }
             catch (FaultException e)
             {
@@ -221,7 +221,7 @@ namespace KNmCocesBD
             catch (CommunicationException e)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, Object);
+                return com.AS_DataRequest(ProviderName, pArrData);
             }
             catch (TimeoutException e)
             {
@@ -409,12 +409,12 @@ namespace KNmCocesBD
             else
             { pArrDataIN = (object[])pDataIN; }
 
-            object[] Tipo;
+            object[] pArrDataOUT;
             try
             {
                 int resultado;
-                resultado = com.Generic(pArrDataIN, out Tipo);
-                pDataOUT = Tipo;
+                resultado = com.Generic(pArrDataIN, out pArrDataOUT);
+                pDataOUT = pArrDataOUT;
                 return resultado;
             }
             catch (FaultException e)
@@ -496,9 +496,9 @@ namespace KNmCocesBD
             try
             {
                 object[] pArrProgramaIN = (object[])pArrPrograma;
-                object[] Tipo;
-                com.BuscarPathProgramaArreglo(pArrProgramaIN, pStParams, pStTipUsua, pStCodUsua, out Tipo);
-                pDataOUT = Tipo;
+                object[] pArrDataOUT;
+                com.BuscarPathProgramaArreglo(pArrProgramaIN, pStParams, pStTipUsua, pStCodUsua, out pArrDataOUT);
+                pDataOUT = pArrDataOUT;
                 
             }
             catch (FaultException e)
@@ -586,10 +586,10 @@ namespace KNmCocesBD
             try
             {
                 object[] pArrDataIN = (object[])pDataIN;
-                object[] Tipo;
+                object[] pArrDataOUT;
                 int resultado;
-                resultado = com.EjecutarSQL(pArrDataIN, out Tipo, out pStError);
-                pDataOUT = Tipo;
+                resultado = com.EjecutarSQL(pArrDataIN, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return resultado;
             }
             catch (FaultException e)
@@ -600,10 +600,10 @@ namespace KNmCocesBD
             {
                 InicializaServer();
                 object[] pArrDataIN = (object[])pDataIN;
-                object[] Tipo;
+                object[] pArrDataOUT;
                 int resultado;
-                resultado = com.EjecutarSQL(pArrDataIN, out Tipo, out pStError);
-                pDataOUT = Tipo;
+                resultado = com.EjecutarSQL(pArrDataIN, out pArrDataOUT, out pStError);
+                pDataOUT = pArrDataOUT;
                 return resultado;
              
             }
