@@ -442,9 +442,7 @@ namespace KNmCocesBD
         {
             try
             {
-                DateTime fecha;
-                fecha = com.BuscarFechaServidor();
-                return fecha;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException e)
             {
@@ -527,9 +525,7 @@ namespace KNmCocesBD
             try
             {
                 object[] pArrDataIN = (object[])pDataIN;
-                int resultado;
-                resultado = com.GenerarRMT(pArrDataIN);
-                return resultado;
+                return com.GenerarRMT(pArrDataIN);
             }
             catch (FaultException e)
             {
