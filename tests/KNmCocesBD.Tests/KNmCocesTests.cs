@@ -6,13 +6,13 @@ using Xunit;
 namespace KNmCocesBD.Tests
 {
     /// <summary>
-    /// One test for each job of KNmCoces, through Set_Appserver's channel to the stand-in gateway.
+    /// One test for each operation of KNmCoces, through Set_Appserver's channel to the stand-in gateway.
     /// </summary>
-    public class TrabajosTests : IClassFixture<Gateway>
+    public class KNmCocesTests : IClassFixture<Gateway>
     {
         readonly Gateway gateway;
 
-        public TrabajosTests(Gateway gateway)
+        public KNmCocesTests(Gateway gateway)
         {
             this.gateway = gateway;
         }
